@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDestroyObjects : MonoBehaviour
+{
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+}
