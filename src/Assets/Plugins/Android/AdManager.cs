@@ -19,6 +19,18 @@ public class AdManager : MonoBehaviour
 	void Start()
 	{
 		AdColony.Configure("version:1.2,store:google", _adcolonyAppId, new string[]{_adcolonyZoneId});
+		AdColony.OnVideoFinished += onVideoFinished;
+	}
+
+	void OnDestroy()
+	{
+		AdColony.OnVideoFinished -= onVideoFinished;
+	}
+
+	void onVideoFinished(string zoneId)
+	{
+		MainMenu.Instance.UnlockLevelByVideoAd();
+		MainMenu.Instance.SetVideoAdBtnPosition();
 	}
 
 	public void DisplayVideoAd()

@@ -952,6 +952,10 @@ public class UI_Manager : MonoBehaviour
 				PurchaseManager.Instance.PurchaseItem (PurchaseItems.fullversion);
 			}
 			break;
+		case 33: //video ad
+			if (mouseOrTouchEvent.type == MouseOrTouchType.mouseDown)
+				AdManager.Instance.DisplayVideoAd();
+			break;
 		default:
 			break;
 		}

@@ -1,4 +1,4 @@
-public abstract class Enemy : PauseableObject {
+public abstract class Enemy : PauseableObject, IHitObject {
   public float Speed;
   public int Score, LowScore;
 
@@ -18,6 +18,12 @@ public abstract class Enemy : PauseableObject {
 
   public bool IsDead { get { return _dead; } }
   public UnityEngine.Vector2 EnemySpeed { get { return _speed; } }
+  public bool IsActive { get { return !_dead && enabled; } }
+  public UnityEngine.Transform PublicTransform { get { return _transform; } }
+  public bool OnMainCharacterHit(UnityEngine.Vector3 pos, UnityEngine.Bounds bounds, float minHorizontalOverlap) {
+    UnityEngine.Bounds b = _bCollider.bounds; // from above with enough overlap: OnUpHit decides, else the hero is hurt
+    return bounds.min.y < b.center.y || UnityEngine.Mathf.Min(bounds.max.x, b.max.x) - UnityEngine.Mathf.Max(bounds.min.x, b.min.x) < minHorizontalOverlap || OnUpHit(pos);
+  }
 
   void Awake() {
     _transform = transform;

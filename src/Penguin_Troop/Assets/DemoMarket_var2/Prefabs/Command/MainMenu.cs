@@ -136,6 +136,7 @@ public class MainMenu : MonoBehaviour
 		}
 		
 		updateItemScrollers();
+		SetVideoAdBtnPosition();
 		
 		if(MainManager.Instance.MainMenuFocusLevel < 12)
 		{

@@ -7,7 +7,7 @@ public class ShareScene : MonoBehaviour
 		get { return _reference; }
 	}
 	
-	public ElementsPool MyElementsPool;
+	public Pool MyElementsPool;
 	public MeshFilter[] FishMeshesArr;
 	
 	private static ShareScene _reference = null;
