@@ -42,6 +42,9 @@ namespace UnityEngine
 			Lines.Clear();
 			QuitRequested = false;
 			Screen.fullScreen = true;
+			global::Store.Clear();
+			global::AdColony.Clear();
+			global::EtceteraAndroid.Clear();
 		}
 
 		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }

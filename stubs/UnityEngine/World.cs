@@ -339,6 +339,7 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
+			foreach (Component c in Components.ToArray()) if (c is MonoBehaviour mb && mb._awakeSent && !mb._dead) Messages.Send(mb, "OnDestroy");
 			foreach (GameObject go in Objects) go._dead = true;
 			foreach (Component c in Components) c._dead = true;
 			Objects.Clear();
