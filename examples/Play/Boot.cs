@@ -43,7 +43,7 @@ public static class Boot
 	}
 
 	// Level table: 3 bonus, 12/24/36 bosses. Won levels lead on one by one; the bonus leads to the chapter's boss
-	// (the start has no scenes 4..11); the demo ends with chapter 1, the others with level 36.
+	// and each boss to the next (the start has no scenes 4..11, 13..23, 25..35); the demo ends with chapter 1.
 	static void BuildMainManager(MainManager main)
 	{
 		main.LevelTypesArr = new LevelType[LevelCount];
@@ -53,7 +53,7 @@ public static class Boot
 		main.NextUnlockLevelsDemoArr = new int[LevelCount];
 		for (int i = 1; i < LevelCount - 1; i++)
 		{
-			main.NextUnlockLevelsFullArr[i] = i == 3 ? 12 : i + 1;
+			main.NextUnlockLevelsFullArr[i] = i == 3 ? 12 : i % 12 == 0 ? i + 12 : i + 1;
 			main.NextUnlockLevelsDemoArr[i] = i < 12 ? main.NextUnlockLevelsFullArr[i] : 0;
 		}
 		main.NextUnlockLevelsFreeArr = (int[])main.NextUnlockLevelsFullArr.Clone();

@@ -54,7 +54,7 @@ public static class BossLevels
 		icicle.AddComponent<ObstacleHitObject>().MyType = ObstackleType.Icicle;
 		Icicle icicleScript = icicle.AddComponent<Icicle>();
 		icicleScript.MaxFallSpeed = -900;
-		icicleScript.GroundDuration = 6;
+		icicleScript.GroundDuration = 10;
 
 		EmperorScene scene = SceneKit.Obj("EmperorScene", null, 0, 0, 0).AddComponent<EmperorScene>();
 		scene.MyEmperorBoss = boss;

@@ -57,7 +57,7 @@ public static class Program
 		switch (words[0])
 		{
 		case "load":
-			Host.LoadLevel(arg);
+			MainManager.Instance.LoadScene(arg);
 			break;
 		case "wait":
 			Host.Run(int.Parse(arg));

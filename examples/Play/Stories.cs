@@ -37,7 +37,7 @@ public static class Stories
 		GameObject skip = SceneKit.Obj("Skip", null, 500, 270, -1);
 		SceneKit.Ui<UI_Button>(skip, 26, 0, 120, 80);
 		T story = skip.AddComponent<T>();
-		story.MusicId = 1;
+		story.MusicId = 5; // a music of its own: the main menu plays 0, the levels 1 to 4
 		story.PannelsArr = new Effect[pannelCount];
 		for (int i = 0; i < pannelCount; i++)
 		{

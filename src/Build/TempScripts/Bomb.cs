@@ -23,6 +23,8 @@ public class Bomb : PauseableObject, IEnableObject
 	private Transform _transform;
 	private bool _isSleep,_exploded;
 	private Quaternion _resetRotation;
+	private Transform _resetParent;
+	private Vector3 _resetPosition;
 
 	void IEnableObject.SetEnable(bool isEnable)
 	{
@@ -43,6 +45,8 @@ public class Bomb : PauseableObject, IEnableObject
 		_groundDetectRayDistance = collider.bounds.size.y;
 		_groundDetectRayDistanceHalf = _groundDetectRayDistance/2;
 		_resetRotation = SpriteTransform.rotation;
+		_resetParent = _transform.parent;
+		_resetPosition = _transform.localPosition;
 		BombExplosion.SetActiveRecursively(false);
 	}
 
@@ -67,6 +71,10 @@ public class Bomb : PauseableObject, IEnableObject
 			SparkParticle.Clear();
 			_speed = CoreManager.Vector3Zero;
 			enabled = _isSleep = _exploded = false;
+			_transform.parent = _resetParent;
+			_transform.localPosition = _resetPosition;
+			_gameObject.SetActiveRecursively(true);
+			BombExplosion.SetActiveRecursively(false);
 		}
 	}
 
@@ -122,7 +130,7 @@ public class Bomb : PauseableObject, IEnableObject
 
 	public void Explode(int count)
 	{
-		if(!_exploded)
+		if(!_exploded && enabled)
 		{
 			SoundManager.Instance.SetSFXPitch(SoundManager.Instance.PlaySFX(15,1,_transform.position.x),Random.Range(0.8f,1.2f));
 			enabled = true;

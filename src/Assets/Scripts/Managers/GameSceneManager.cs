@@ -175,7 +175,7 @@ public class GameSceneManager : MonoBehaviour
 	{
 		_coinsPos.y = CoinsMoveAmount * Mathf.Sin(Time.time * CoinsMoveSpeed);
 		GameState state = CoreManager.Instance.CurrentState;
-		if (_isClockRunning && state != GameState.Pause && state != GameState.paused)
+		if (_isClockRunning && !MainCharacter.Instance.IsDead && state != GameState.Pause && state != GameState.paused)
 		{
 			_gameTime += Time.deltaTime;
 			if ((int)_gameTime > _lastSecond)

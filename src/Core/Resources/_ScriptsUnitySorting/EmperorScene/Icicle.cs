@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // an element of EmperorScene's icicle pool (an obstacle: tagged ObstacleTag, with an ObstacleHitObject):
-// falls, sticks in the floor for GroundDuration, breaks on the Emperor, freed when it leaves the view
+// falls, sticks in the floor for GroundDuration (it stays there when the Emperor runs through it: while he is
+// hurt he takes no harm, and on his way back it hurts him), freed when it leaves the view
 public class Icicle : Fish
 {
 	public float MaxFallSpeed; // negative
@@ -12,7 +13,6 @@ public class Icicle : Fish
 	private float _speedY;
 	private float _groundTimeLeft;
 	private bool _onGround;
-	private bool _hitEmperor;
 
 	protected override void Awake()
 	{
@@ -32,11 +32,7 @@ public class Icicle : Fish
 
 	void Update()
 	{
-		if (_hitEmperor)
-		{
-			Free = true;
-		}
-		else if (_onGround)
+		if (_onGround)
 		{
 			_groundTimeLeft -= Time.deltaTime;
 			if (_groundTimeLeft <= 0)
@@ -63,14 +59,6 @@ public class Icicle : Fish
 		}
 	}
 
-	void OnTriggerEnter(Collider c)
-	{
-		if (c.GetComponent<EmperorBoss>())
-		{
-			_hitEmperor = true;
-		}
-	}
-
 	void OnTriggerExit(Collider c)
 	{
 		if (c.CompareTag(GameSceneManager.Instance.ViewAreaTag))
@@ -85,7 +73,7 @@ public class Icicle : Fish
 		_transform.position = (Vector3)arg[0];
 		_speedY = 0;
 		_groundTimeLeft = GroundDuration;
-		_onGround = _hitEmperor = false;
+		_onGround = false;
 		return _collider;
 	}
 }
