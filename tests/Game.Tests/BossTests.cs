@@ -53,11 +53,6 @@ public class BossTests
 		Play.NoErrors();
 	}
 
-	static bool rainPlaying()
-	{
-		return Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "SFX67");
-	}
-
 	// the camera keeps its size and place while the hero jumps; only the Worm scene keeps its particles and has rain
 	[Theory]
 	[InlineData("24", 500, 680, false)]
@@ -73,10 +68,10 @@ public class BossTests
 		Play.Do("hold Jump", "wait 20");
 		Assert.True(MainCharacter.Instance.transform.position.y > -150);
 		Assert.Equal(GameObject.Find(worm ? "WormCameraPos" : "WitchCameraPos").transform.position + new Vector3(0, 0, -10), cameraTr.position);
-		Assert.Equal(worm, rainPlaying());
+		Assert.Equal(worm, Play.Sounding("SFX67"));
 		GameSceneManager.Instance.EndLevel();
 		Host.Step();
-		Assert.False(rainPlaying());
+		Assert.False(Play.Sounding("SFX67"));
 		Play.NoErrors();
 	}
 }

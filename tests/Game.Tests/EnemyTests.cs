@@ -20,7 +20,7 @@ public class EnemyTests
 	[Fact]
 	public void TwoEnemiesStompedInOneJumpScoreTheSecondTwice()
 	{
-		LevelTests.Level(false);
+		Play.Level1(false);
 		Enemy first = Find<Enemy>("NormalEnemy"), second = Find<Enemy>("Hedgehog");
 		Hero.OnTeleportEnter(new Vector3(1200, 30, 0));
 		Play.Do("wait 20");
@@ -39,7 +39,7 @@ public class EnemyTests
 	[Fact]
 	public void HurtToDeathThenRestartPutsTheLevelBack()
 	{
-		LevelTests.Level(false);
+		Play.Level1(false);
 		Enemy enemy = Find<Enemy>("NormalEnemy");
 		Coin coin = Find<Coin>("Coin1");
 		Bomb bomb = Find<Bomb>("Bomb");
@@ -76,7 +76,7 @@ public class EnemyTests
 	[Fact]
 	public void AHedgehogWithBladesHurtsEvenFromAbove()
 	{
-		LevelTests.Level(false);
+		Play.Level1(false);
 		Hedgehog hedgehog = Find<Hedgehog>("BladeHedgehog");
 		Hero.OnTeleportEnter(new Vector3(2260, 120, 0));
 		Play.Do("wait 20");
@@ -91,7 +91,7 @@ public class EnemyTests
 	[Fact]
 	public void ABombLitBurnsItsFuseThenExplodesAndShakesTheCamera()
 	{
-		LevelTests.Level(false);
+		Play.Level1(false);
 		Bomb bomb = Find<Bomb>("Bomb");
 		Hero.OnTeleportEnter(new Vector3(4100, 30, 0));
 		Play.Do("wait 60");
@@ -111,7 +111,7 @@ public class EnemyTests
 			shake = Mathf.Max(shake, Mathf.Abs(cam.position.y - 120));
 		}
 		Assert.True(bomb.IsExploded && bomb.BombExplosion.active);
-		Assert.True(LevelTests.Playing("SFX15"));
+		Assert.True(Play.Sounding("SFX15"));
 		Assert.True(shake > 1);
 		Play.Do("wait 30");
 		Assert.False(bomb.gameObject.active);
@@ -121,7 +121,7 @@ public class EnemyTests
 	[Fact]
 	public void HoleGodModeAndHeartCallsOfTheLevelsObjects()
 	{
-		LevelTests.Level(false);
+		Play.Level1(false);
 		Transform safe = new GameObject("SafePoint").transform;
 		safe.position = new Vector3(700, 100, 0);
 		Hero.OnHoleEnter(safe);
@@ -137,12 +137,12 @@ public class EnemyTests
 		Hero.StartGodMode();
 		Hero.OnTeleportEnter(new Vector3(1300, 30, 0));
 		Play.Do("wait 1");
-		Assert.True(Hero.IsGodMode && LevelTests.Playing("SFX14") && !LevelTests.Playing("Music1"));
+		Assert.True(Hero.IsGodMode && Play.Sounding("SFX14") && !Play.Sounding("Music1"));
 		Assert.NotEqual(Color.white, sprite.color);
 		Play.Do("wait " + (int)(Hero.GodModeDuration * 60));
 		Assert.False(Hero.IsGodMode);
 		Assert.Contains("hearts=3 ", Program.StateLine());
-		Assert.True(LevelTests.Playing("Music1"));
+		Assert.True(Play.Sounding("Music1"));
 		Assert.Equal(Color.white, sprite.color);
 
 		CameraController.Instance.FreezeX();

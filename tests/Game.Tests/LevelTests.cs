@@ -7,19 +7,6 @@ public class LevelTests
 {
 	static MainCharacter Hero { get { return MainCharacter.Instance; } }
 
-	// a fresh game, level 1 picked in the main menu
-	public static void Level(bool gun)
-	{
-		Play.Fresh();
-		PurchaseManager.Instance.GunUnlocked = gun;
-		Play.Do("tap Play", "wait 60", "tap Chapters", "wait 60", "tap Chapter1Levels", "wait 30");
-	}
-
-	public static bool Playing(string clip)
-	{
-		return Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip && a.clip.name == clip);
-	}
-
 	// presses Jump for the given frames; the highest the hero gets until he is back on the ground
 	static float jump(int holdFrames)
 	{
@@ -42,7 +29,7 @@ public class LevelTests
 	[Fact]
 	public void MovingJumpingAndLanding()
 	{
-		Level(false);
+		Play.Level1(false);
 		Transform cam = Camera.main.transform;
 		Assert.EndsWith("hero=200,30 speed=0,0 hearts=3 score=0 coins=0 time=0:00 bullets=10", Program.StateLine());
 		Assert.Equal(8, LevelGUI.Instance.CoinTotalDigitsArr[0].GetCurAnim().GetCurPosition());
@@ -75,13 +62,13 @@ public class LevelTests
 	[Fact]
 	public void ACoinScoresOnceUntilRestart()
 	{
-		Level(false);
+		Play.Level1(false);
 		Coin coin = GameObject.Find("Coin1").GetComponent<Coin>();
 		Play.Do("hold Right", "wait 30", "release Right", "wait 30");
 		Assert.Contains("score=10 coins=1 ", Program.StateLine());
 		Assert.False(coin.gameObject.active);
 		Assert.Contains(Object.FindObjectsOfType<TextMesh>(), t => t.text == "10" && t.GetComponent<ScorePopUp>());
-		Assert.True(Playing("SFX1"));
+		Assert.True(Play.Sounding("SFX1"));
 
 		Play.Do("tap ResetBtn", "wait 10");
 		Assert.True(coin.gameObject.active);
@@ -94,7 +81,7 @@ public class LevelTests
 	[InlineData(false)]
 	public void AFireballKillsAnEnemyOnlyWithTheGun(bool gun)
 	{
-		Level(gun);
+		Play.Level1(gun);
 		Enemy enemy = GameObject.Find("NormalEnemy").GetComponent<Enemy>();
 		Hero.OnTeleportEnter(new Vector3(1150, 30, 0));
 		Play.Do("wait 30", "hold Shoot", "wait 1", "release Shoot", "wait 50", "tap ShootBtn");
@@ -107,7 +94,7 @@ public class LevelTests
 	[Fact]
 	public void PauseFreezesTheLevelAndResumeGoesOn()
 	{
-		Level(false);
+		Play.Level1(false);
 		Transform enemy = GameObject.Find("NormalEnemy").transform;
 		Hero.OnTeleportEnter(new Vector3(1150, 30, 0));
 		Play.Do("hold Right", "wait 1", "release Right", "wait 30");

@@ -5,11 +5,6 @@ using Xunit;
 // Issue 5: the main menu's buttons, tapped through InputManager as a user taps them.
 public class MainMenuTests
 {
-	static AudioSource Playing(string clip)
-	{
-		return SoundManager.Instance.GetComponentsInChildren<AudioSource>().FirstOrDefault(s => s.isPlaying && s.clip.name == clip);
-	}
-
 	// what InputManager hands UI_Manager for a button no user can tap
 	internal static void Hand(Component button, MouseOrTouchType type)
 	{
@@ -27,18 +22,18 @@ public class MainMenuTests
 	public void OptionsSocialAndCredits()
 	{
 		Play.Fresh();
-		Assert.NotNull(Playing("Music0"));
+		Assert.True(Play.Sounding("Music0"));
 		Play.Do("tap Options", "wait 30", "tap Sound", "tap Music", "tap Options", "wait 30", "load MainMenu", "wait 60");
 		MainMenu menu = MainMenu.Instance;
 		Assert.Equal(0, SoundManager.Instance.SFX_SENVolume);
 		Assert.Equal(0, SoundManager.Instance.MusicVolume);
 		Assert.True(menu.EffectsCross.active && menu.MusicCross.active);
-		Assert.Null(Playing("Music0"));
+		Assert.False(Play.Sounding("Music0"));
 		Play.Do("tap Options", "wait 30", "tap Sound", "tap Music");
 		Assert.Equal(1, SoundManager.Instance.SFX_SENVolume);
 		Assert.Equal(1, SoundManager.Instance.MusicVolume);
 		Assert.False(menu.EffectsCross.active || menu.MusicCross.active);
-		Assert.NotNull(Playing("Music0"));
+		Assert.True(Play.Sounding("Music0"));
 
 		// MainMenu.Start hides the full-screen button on this platform
 		Assert.False(menu.FullscreenToggleBtn.active);
@@ -101,7 +96,7 @@ public class MainMenuTests
 		// releasing the level picker taps the level in focus: locked level 2, then locked bonus level 3
 		Play.Do("drag Chapter1Levels -300");
 		Assert.True(GameObject.Find("Level2").GetComponent<Effect>().enabled);
-		Assert.NotNull(Playing("SFX" + SoundManager.list_Zipper));
+		Assert.True(Play.Sounding("SFX" + SoundManager.list_Zipper));
 		Play.Do("wait 60", "drag Chapter1Levels -300", "wait 60");
 		Assert.Equal(LocalizeManager.Instance.GetText("howunlockbonus"), MainMenu.Instance.LevelUnlockText.text);
 		// the release and nine taps on level 3 make ten in a row; the eleventh reports the achievement

@@ -14,6 +14,19 @@ public static class Play
 		Host.Run(120);
 	}
 
+	// a fresh game, level 1 picked in the main menu
+	public static void Level1(bool gun)
+	{
+		Fresh();
+		PurchaseManager.Instance.GunUnlocked = gun;
+		Do("tap Play", "wait 60", "tap Chapters", "wait 60", "tap Chapter1Levels", "wait 30");
+	}
+
+	public static bool Sounding(string clip)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip && a.clip.name == clip);
+	}
+
 	public static void Do(params string[] commands)
 	{
 		foreach (string command in commands)
@@ -29,6 +42,6 @@ public static class Play
 
 	public static void NoErrors()
 	{
-		Assert.Empty(Host.Lines.Where(l => l.StartsWith("error:")));
+		Assert.DoesNotContain(Host.Lines, l => l.StartsWith("error:"));
 	}
 }
