@@ -25,7 +25,8 @@ public static class Program
 		}
 	}
 
-	// A fresh game: every scene registered, Boot loaded, the fade groups printed as they fire.
+	// A fresh game: every scene registered, Boot loaded and its first frame run (the managers started),
+	// the fade groups printed as they fire.
 	public static void Start()
 	{
 		Host.Clear();
@@ -36,6 +37,7 @@ public static class Program
 		Stories.Register();
 		Host.LoadLevel("Boot");
 		FadeManager.Instance.OnFadeEvent += onFade;
+		Host.Step();
 	}
 
 	static void onFade(FadeGroups group, ref float duration)
