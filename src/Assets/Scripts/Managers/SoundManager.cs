@@ -220,17 +220,7 @@ public class SoundManager : MonoBehaviour
 
 	public void PlayMusic(int id)
 	{
-		if (_musicVolume <= 0f || id < 0 || id >= MusicClipsArr.Length)
-		{
-			return;
-		}
-		if (_musicSource.isPlaying && _musicSource.clip == MusicClipsArr[id])
-		{
-			return;
-		}
-		_musicSource.clip = MusicClipsArr[id];
-		_musicSource.volume = _musicVolume;
-		_musicSource.Play();
+		playLoop(_musicSource, MusicClipsArr, id, _musicVolume);
 	}
 
 	public void StopMusic()
@@ -240,17 +230,23 @@ public class SoundManager : MonoBehaviour
 
 	public void PlaySEN(int backSceneId)
 	{
-		if (_sfxSenVolume <= 0f || backSceneId < 0 || backSceneId >= SENClipsArr.Length)
+		playLoop(_senSource, SENClipsArr, backSceneId, _sfxSenVolume);
+	}
+
+	// music and ambience: one source each, a clip already playing goes on
+	private void playLoop(AudioSource source, AudioClip[] clips, int id, float volume)
+	{
+		if (volume <= 0f || id < 0 || id >= clips.Length)
 		{
 			return;
 		}
-		if (_senSource.isPlaying && _senSource.clip == SENClipsArr[backSceneId])
+		if (source.isPlaying && source.clip == clips[id])
 		{
 			return;
 		}
-		_senSource.clip = SENClipsArr[backSceneId];
-		_senSource.volume = _sfxSenVolume;
-		_senSource.Play();
+		source.clip = clips[id];
+		source.volume = volume;
+		source.Play();
 	}
 
 	public void StopSEN()
