@@ -48,7 +48,7 @@ public static class MainMenuScene
 		menu.FullVersionMenuBtn = Handle(Button("FullVersion", main, -300, -250, 10, 3, 120, 80));
 		menu.RestorePurchasesBtn = Handle(Button("Restore", main, -150, -250, 10, 4, 120, 80));
 		menu.AppStoreBtn = Handle(Button("AppStore", main, 150, -250, 23, 0, 120, 80));
-		menu.GunMenuBtn = Handle(Icon("GunMenu", main, 300, -250, 120, 80));
+		menu.GunMenuBtn = Handle(Button("GunMenu", main, 300, -250, 10, 5, 120, 80));
 		Button("Options", main, -500, -250, 13, 0, 90, 90);
 		UI_Button social = Button("Social", main, 500, -250, 15, 0, 90, 90);
 		RotateByFade socialFade = social.gameObject.AddComponent<RotateByFade>();

@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: versions, purchases, rating and the video ad. No button opens the gun, rate and purchase menus (MainMenu
+// Issue 6: versions, purchases, rating and the video ad. No button opens the rate and purchase menus (MainMenu
 // opens them only for message states nothing returns): they come in by their fades. Nothing sets the flag of the
 // item-unlocked menu: the test sets it. The unlock-all button, hidden in every version, gets its event handed.
 public class VersionTests
@@ -66,8 +66,7 @@ public class VersionTests
 			Assert.Equal(!paid, GameObject.Find("Lock2") != null);
 			Assert.Equal(paid, MainMenu.Instance.ChapterThreeTitle.active);
 			Play.Do("tap FullVersionSelector", "tap BackChapter1", "wait 60", "tap BackChapters", "wait 60", "tap FullVersion");
-			Open(FadeGroups.mainMenuOut, FadeGroups.gunMenuIn);
-			Play.Do("tap BuyGun", "tap CloseGun", "wait 60");
+			Play.Do("tap GunMenu", "wait 60", "tap BuyGun", "tap CloseGun", "wait 60");
 			Assert.Equal(paid, PurchaseManager.Instance.GunUnlocked);
 			Assert.Equal("fade: mainMenuIn", Host.Lines.Last());
 			Assert.Equal(5, Host.Lines.Count(l => l.StartsWith("purchase: ") && l.EndsWith(paid ? " done" : " failed")));
@@ -104,8 +103,7 @@ public class VersionTests
 	public void RateThenComingBackLaterUnlocksTheGun()
 	{
 		Play.Fresh();
-		Open(FadeGroups.mainMenuOut, FadeGroups.gunMenuIn);
-		Play.Do("tap Rate", "focus false", "focus true");
+		Play.Do("tap GunMenu", "wait 60", "tap Rate", "focus false", "focus true");
 		Assert.True(Play.Printed("url: " + PortalManager.Instance.GetRateAddress()));
 		Assert.False(PurchaseManager.Instance.GunUnlocked);
 		Play.Do("focus false");

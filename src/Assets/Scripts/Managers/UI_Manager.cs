@@ -526,6 +526,10 @@ public class UI_Manager : MonoBehaviour
 					PurchaseManager.Instance.RestorePurchases ();
 					SoundManager.Instance.PlaySFX(SoundManager.list_ClickInfoMenu);
 					break;
+				case 5: //gun menu
+					SoundManager.Instance.PlaySFX(SoundManager.list_ClickInfoMenu);
+					StartCoroutine(openGunMenu());
+					break;
 				}
 			}
 			break;
