@@ -53,6 +53,24 @@ public class BossTests
 		Play.NoErrors();
 	}
 
+	// killed in the air, he lands, slides to a stop and the level ends
+	[Fact]
+	public void TheEmperorKilledInTheAirLandsAndTheLevelEnds()
+	{
+		Play.Fresh();
+		Play.Do("load 12");
+		EmperorBoss emperor = GameObject.Find("Emperor").GetComponent<EmperorBoss>();
+		emperor.MaxLife = 1;
+		SceneKit.Box(SceneKit.Obj("Log", null, 900, 300, 0), 40, 40, true, "Obstacle", 0); // in the air over him
+		Play.Do("hold Left", "wait 30", "release Left");
+		emperor.StartAction(3);
+		Play.Do("wait 300");
+		Assert.True(emperor.IsDead);
+		Assert.Equal(80, emperor.transform.position.y, 2);
+		Assert.True(Play.Printed("fade: winMenuIn"));
+		Play.NoErrors();
+	}
+
 	// the camera keeps its size and place while the hero jumps; only the Worm scene keeps its particles and has rain
 	[Theory]
 	[InlineData("24", 500, 680, false)]

@@ -50,7 +50,13 @@ public class MainMenuTests
 		Assert.False(menu.CreditsScrolling);
 		Assert.Equal("fade: mainMenuIn", Host.Lines.Last());
 
-		Play.Do("tap Social", "wait 30", "tap Facebook", "tap Leaderboard", "tap Achievements", "tap MoreGames", "tap Social", "wait 30");
+		// the social button turns by 90 from the angle it stands at, and back
+		Transform socialBtn = menu.SocialBtnFade.transform;
+		socialBtn.rotation = Quaternion.Euler(0, 0, 30);
+		Play.Do("tap Social", "wait 30");
+		Assert.Equal(120, socialBtn.eulerAngles.z, 2);
+		Play.Do("tap Facebook", "tap Leaderboard", "tap Achievements", "tap MoreGames", "tap Social", "wait 30");
+		Assert.Equal(30, socialBtn.eulerAngles.z, 2);
 		string[] social = { "url: " + PortalManager.Instance.GetFacebookURLString(), "leaderboard ui", "achievements ui",
 			"url: " + PortalManager.Instance.GetMoreGamesURLString(), "fade: socialMenuOut" };
 		Assert.Equal(social, Host.Lines.Skip(Host.Lines.IndexOf("fade: socialMenuIn") + 1));

@@ -168,6 +168,17 @@ public class PartsTests
 		Host.Step();
 		Assert.Same(parent.GetComponent<MeshFilter>(), combine.MyMeshFilter);
 		Assert.Equal(new[] { 10f, 5f, -3f }, combine.CombineMeshFiltersArr.Select(m => m.transform.position.z));
+
+		// its own mesh and a child without one are left out; with no child meshes the list is empty
+		GameObject meshed = new GameObject("Meshed");
+		meshed.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		SceneKit.Obj("Bare", meshed.transform, 0, 0, 7).AddComponent<MeshFilter>();
+		SceneKit.Obj("Part", meshed.transform, 0, 0, 2).AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		CombineParent combineMeshed = meshed.AddComponent<CombineParent>();
+		CombineParent single = new GameObject("Single").AddComponent<CombineParent>();
+		Host.Step();
+		Assert.Equal(new[] { 2f }, combineMeshed.CombineMeshFiltersArr.Select(m => m.transform.position.z));
+		Assert.Empty(single.CombineMeshFiltersArr);
 		Play.NoErrors();
 	}
 

@@ -22,11 +22,13 @@ public class CombineParent : MonoBehaviour
 		MyMeshFilter = GetComponent<MeshFilter>();
 		MeshFilter[] _meshFiltersArr = GetComponentsInChildren<MeshFilter>();
 		CombineMeshFiltersArr = new MeshFilter[_meshFiltersArr.Length-1];
-		for(int i=0,j=0;i<_meshFiltersArr.Length;i++)
+		int j=0;
+		for(int i=0;i<_meshFiltersArr.Length;i++)
 		{
-			if(_meshFiltersArr[i].sharedMesh == null) continue;
+			if(_meshFiltersArr[i].sharedMesh == null || _meshFiltersArr[i] == MyMeshFilter) continue;
 			CombineMeshFiltersArr[j++] = _meshFiltersArr[i];
 		}
+		System.Array.Resize(ref CombineMeshFiltersArr, j);
 		sortMeshFilters();
 		enabled = false;
 	}
@@ -36,7 +38,7 @@ public class CombineParent : MonoBehaviour
 	{
 		MeshFilter _tempMeshFilter;
 		int _pos;
-		float _maxPos = CombineMeshFiltersArr[0].transform.position.z;
+		float _maxPos;
 		for(int i=0;i<CombineMeshFiltersArr.Length-1;i++)
 		{
 			_pos = i;

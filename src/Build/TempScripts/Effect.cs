@@ -196,6 +196,7 @@ public class Effect : MonoBehaviour
 			if(MySprite) MySprite.SetSize(_sprWidth*endRate,_sprHeight*endRate);
 			if(MyTextMesh) MyTextMesh.characterSize = _charSize*endRate;
 			_isSizeChanging = false;
+			_sizeCurRate = endRate;
 			setDisable();
 		}
 	}

@@ -71,9 +71,9 @@ public class FadeManager : MonoBehaviour
             {
                 Debug.LogWarning("Don't do multi fade");
             }
-            _showingAnyFade = false;
             InputManager.Instance.enabled = true;
         }
+        _showingAnyFade = false;
     }
     #endregion
     #region events

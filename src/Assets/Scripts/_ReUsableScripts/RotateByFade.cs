@@ -21,8 +21,8 @@ public class RotateByFade : FadeBase
 			if (RotateByDataArr[i].MyFadeGroup == eventFadeGroup)
 			{
 				Transform tr = transform;
-				float startAngle = _angle;
-				float endAngle = _angle + RotateByDataArr[i].Angle;
+				float startAngle = tr.eulerAngles.z;
+				float endAngle = startAngle + RotateByDataArr[i].Angle;
 				StartFade(ref fadeGroupDuration, RotateByDataArr[i].Duration, rate =>
 				{
 					_angle = Mathf.Lerp(startAngle, endAngle, rate);

@@ -92,6 +92,9 @@ public class EmperorBoss : PauseableObject {
                 _slideSoundIndex = SoundManager.Instance.PlaySFX(32, 1f, _transform);
                 SlideParticle.Play();
                 StartAction(6);
+              } else if( _lastActionId == 8 ) { // died in the air: land and slide to a stop
+                _speed.y = 0;
+                _onGround = true;
               }
               i = hitInfoArr.Length;
             }

@@ -675,7 +675,7 @@ public class MainCharacter : PauseableObject
 		{
 			_airStartTime = GameSceneManager.Instance.GameTime;
 		}
-		if(jumpSpeed == JumpSpeed && _killJumpCount == 0 && _landSoundId >= 0 && !SoundManager.Instance.IsPlayingSFX(_landSoundId))
+		if(jumpSpeed == JumpSpeed && _killJumpCount == 0 && !SoundManager.Instance.IsPlayingSFX(_landSoundId))
 		{	
 			SoundManager.Instance.SetSFXPitch(SoundManager.Instance.PlaySFX((int)GameSounds.LifeJump,1),Random.Range(0.8f,1.2f));
 		}

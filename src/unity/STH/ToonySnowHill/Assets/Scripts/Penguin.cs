@@ -117,6 +117,7 @@ public class Penguin : GroundEnemy
 
                                 setDir(_mainCharacterTransform.position.x>_transform.position.x);
                             }
+                            break;
                         }
                     }
                 }
@@ -365,12 +366,12 @@ public class Penguin : GroundEnemy
                     setActiveAll(false);
                 }
 
+                SoundManager.Instance.StopSFX(_slideSoundIndex);
+
+                _slideSoundIndex=-1;
+
                 if(SlideParticle && SlideParticle.isPlaying)
                 {
-                    SoundManager.Instance.StopSFX(_slideSoundIndex);
-                
-                    _slideSoundIndex=-1;
-
                     SlideParticle.Stop();
                 }
             }
@@ -388,12 +389,12 @@ public class Penguin : GroundEnemy
     {
         base.Die(jumpDie,otherPos);// call base-class source code before this
 
+        SoundManager.Instance.StopSFX(_slideSoundIndex);
+
+        _slideSoundIndex=-1;
+
         if(SlideParticle && SlideParticle.isPlaying)
         {
-            SoundManager.Instance.StopSFX(_slideSoundIndex);
-                
-            _slideSoundIndex=-1;
-
             SlideParticle.Stop();
         }
     }
