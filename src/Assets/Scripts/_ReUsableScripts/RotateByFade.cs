@@ -12,8 +12,6 @@ public class RotateByFade : FadeBase
 {
 	public RotateByData[] RotateByDataArr;
 
-	private float _angle;
-
 	protected override void OnFade(FadeGroups eventFadeGroup, ref float fadeGroupDuration)
 	{
 		for (int i = 0; i < RotateByDataArr.Length; i++)
@@ -25,8 +23,7 @@ public class RotateByFade : FadeBase
 				float endAngle = startAngle + RotateByDataArr[i].Angle;
 				StartFade(ref fadeGroupDuration, RotateByDataArr[i].Duration, rate =>
 				{
-					_angle = Mathf.Lerp(startAngle, endAngle, rate);
-					tr.rotation = Quaternion.Euler(0, 0, _angle);
+					tr.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(startAngle, endAngle, rate));
 				});
 			}
 		}
