@@ -39,7 +39,7 @@ public class Bomb : PauseableObject, IEnableObject
 
 	void Awake()
 	{
-		_rotRatio = -(180f/Mathf.PI)*2/(collider.bounds.size.x*Mathf.PI);
+		_rotRatio = -Mathf.Rad2Deg*2/(collider.bounds.size.x*Mathf.PI);
 		_transform = transform;
 		_gameObject = gameObject;
 		_groundDetectRayDistance = collider.bounds.size.y;

@@ -15,7 +15,7 @@ public class CombineParent : MonoBehaviour
 		MyTransform = transform;
 		MyCombineParent = this;
 		MyGameObject = gameObject;
-		if(!(bool)GetComponent<MeshFilter>())
+		if(!GetComponent<MeshFilter>())
 		{
 			MyGameObject.AddComponent(typeof(MeshFilter));
 		}

@@ -72,7 +72,7 @@ public class MainMenu : MonoBehaviour
 	private Vector3 _creditsResetPos;
 	private string _quitPositiveString = "Yes";
 	private string _gpsPositiveString = "Yes";
-	private messageType _curMessage = 0;
+	private messageType _curMessage = messageType.none;
 	private Transform[] _controlButtonsTrArr;
 	private Vector3[] _controlButtonsPosArr;
 	private LevelIcon[][] _lIconsArr;

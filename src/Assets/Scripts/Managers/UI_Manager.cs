@@ -543,7 +543,7 @@ public class UI_Manager : MonoBehaviour
 		case 12:
 			if (mouseOrTouchEvent.type == MouseOrTouchType.mouseUp)
 			{
-				int curChapter = (UI_Object.GetComponent<ItemScroller>() as ItemScroller).CurrentItem;
+				int curChapter = UI_Object.GetComponent<ItemScroller>().CurrentItem;
 				SoundManager.Instance.PlaySFX(SoundManager.list_ClickInfoMenu);
 				switch(curChapter)
 				{
@@ -737,10 +737,7 @@ public class UI_Manager : MonoBehaviour
 					levelicon.MyEffect.StartShake(10,0.4f);
 					if (MainManager.Instance.LevelTypesArr[levelicon.LevelId] == LevelType.Bonus)
 					{
-						TextMesh tm = MainMenu.Instance.LevelUnlockText;
-						string str = LocalizeManager.Instance.GetText("howunlockbonus");
-						MainMenu.Instance.ShadowLevelUnlockText.text = str;
-						tm.text = str;
+						MainMenu.Instance.LevelUnlockText.text = MainMenu.Instance.ShadowLevelUnlockText.text = LocalizeManager.Instance.GetText("howunlockbonus");
 						FadeManager.Instance.Fade(new []{FadeGroups.howUnlockLevelIn,FadeGroups.howUnlockLevelOut});
 					}
 				}
