@@ -213,8 +213,7 @@ public class MainCharacter : PauseableObject
 			_numberOfLevelHearts = 3;
 		}
 		_currentIndexOfHeart = _numberOfLevelHearts - 1;
-		Vector3 resetPos = _transform.position = new Vector3(_transform.position.x, _transform.position.y, StartZ);
-		_resetPosition = resetPos;
+		_resetPosition = _transform.position = new Vector3(_transform.position.x, _transform.position.y, StartZ);
 		_bulletCount = GameSceneManager.Instance.LevelDataObject.BulletMaxCount;
 	}
 	
@@ -344,8 +343,7 @@ public class MainCharacter : PauseableObject
 					if(Physics.Raycast(newPos + _vLeftAirRayOffset, CoreManager.Vector3Up,out hitInfo,_offset.y,GameSceneManager.Instance.BlockLayer) ||
 					   Physics.Raycast(newPos + _vRightAirRayOffset, CoreManager.Vector3Up,out hitInfo,_offset.y,GameSceneManager.Instance.BlockLayer))
 					{
-						Bounds bounds = hitInfo.collider.bounds;
-						_transform.Translate(0,bounds.min.y - _offset.y - _transform.position.y,0,Space.World);
+						_transform.Translate(0,hitInfo.collider.bounds.min.y - _offset.y - _transform.position.y,0,Space.World);
 						
 						_speed.y = 0;
 						_jumping = false;

@@ -140,7 +140,7 @@ public class LevelGUI :  PauseableObject
             _inGameTrophiesPositionArr[i] = InGameTrophiesTrArr[i].position;
             _inGameTrophiesPositionArr[i].z = _winMenuTrophiesColorTrArr[i].TransformPoint(_endPos).z;
 
-            (WinMenuTrophiesColorEffectArr[i] as Effect).enabled = false;
+            WinMenuTrophiesColorEffectArr[i].enabled = false;
         }
 
         _heartsDeltaArr = new Vector3[HeartsEffectsArr.Length];
@@ -465,7 +465,7 @@ public class LevelGUI :  PauseableObject
                 switch (semicircleState)
                 {
                     case 0://normal
-                        if (passedTime > _fValueC)//half of trophy time
+                        if (passedTime > _halfTrophyTime)//half of trophy time
                         {
                             updateSemicircles(1);
                         }
@@ -477,7 +477,7 @@ public class LevelGUI :  PauseableObject
                         }
                         break;
                     case 2:
-                        if (passedTime > _fValueD)//halfway from trophy time to max time
+                        if (passedTime > _halfwayToMaxTime)//halfway from trophy time to max time
                         {
                             updateSemicircles(3);
                         }
@@ -542,7 +542,7 @@ public class LevelGUI :  PauseableObject
                 _rotatingSemicircleSpr.SetColor(CountDownColorsArr[0]);
                 _leftSemicircleSpr.SetColor(CountDownColorsArr[0]);
                 _rightSemicircleSpr.SetColor(CountDownColorsArr[1]);
-                _multiplyValue = _fValueA;
+                _multiplyValue = _rotSpeedBeforeTrophy;
                 _addValue = 0;
                 break;
             case 1:
@@ -551,7 +551,7 @@ public class LevelGUI :  PauseableObject
                 _rotatingSemicircleSpr.SetColor(CountDownColorsArr[0]);
                 _leftSemicircleSpr.SetColor(CountDownColorsArr[1]);
                 _rightSemicircleSpr.SetColor(CountDownColorsArr[1]);
-                _multiplyValue = _fValueA;
+                _multiplyValue = _rotSpeedBeforeTrophy;
                 _addValue = 0;
                 break;
             case 2:
@@ -560,7 +560,7 @@ public class LevelGUI :  PauseableObject
                 _rotatingSemicircleSpr.SetColor(CountDownColorsArr[1]);
                 _leftSemicircleSpr.SetColor(CountDownColorsArr[1]);
                 _rightSemicircleSpr.SetColor(CountDownColorsArr[2]);
-                _multiplyValue = _fValueB;
+                _multiplyValue = _rotSpeedAfterTrophy;
                 _addValue = _trophyTime;
                 break;
             case 3:
@@ -569,7 +569,7 @@ public class LevelGUI :  PauseableObject
                 _rotatingSemicircleSpr.SetColor(CountDownColorsArr[1]);
                 _leftSemicircleSpr.SetColor(CountDownColorsArr[2]);
                 _rightSemicircleSpr.SetColor(CountDownColorsArr[2]);
-                _multiplyValue = _fValueB;
+                _multiplyValue = _rotSpeedAfterTrophy;
                 _addValue = _trophyTime;
                 break;
         }
@@ -617,7 +617,7 @@ public class LevelGUI :  PauseableObject
             if (MainManager.Instance.GetLevelTrophyState(GameSceneManager.Instance.LevelId, i))
             {
                 _winMenuTrophiesColorGoArr[i].active = true;
-                (WinMenuTrophiesColorEffectArr[i] as Effect).enabled = false;
+                WinMenuTrophiesColorEffectArr[i].enabled = false;
                 _winMenuTrophiesColorTrArr[i].localPosition = _endPos;
                 WinMenuTrophiesColorEffectArr[i].StopSizeChange(1);
                 scoreMultiply++;
@@ -904,10 +904,10 @@ public class LevelGUI :  PauseableObject
                 _heartsDeltaArr[i] = HeartsEffectsArr[i].transform.position - _guiCameraTr.position;
             }
             _trophyTime = GameSceneManager.Instance.LevelTrophyTime;
-            _fValueA = 360f / _trophyTime;
-            _fValueB = 360f / (GameSceneManager.Instance.LevelMaxTime - _trophyTime);
-            _fValueC = _trophyTime / 2f;
-            _fValueD = (GameSceneManager.Instance.LevelMaxTime + _trophyTime) / 2;
+            _rotSpeedBeforeTrophy = 360f / _trophyTime;
+            _rotSpeedAfterTrophy = 360f / (GameSceneManager.Instance.LevelMaxTime - _trophyTime);
+            _halfTrophyTime = _trophyTime / 2f;
+            _halfwayToMaxTime = (GameSceneManager.Instance.LevelMaxTime + _trophyTime) / 2;
             updateSemicircles(0);
             switch (MainManager.Instance.LevelTypesArr[GameSceneManager.Instance.LevelId])
             {
@@ -982,10 +982,10 @@ public class LevelGUI :  PauseableObject
     private float _fadeSpeed = 0;
 
     private float _countDownRot = 0;
-    private float _fValueA;
-    private float _fValueB;
-    private float _fValueC;
-    private float _fValueD;
+    private float _rotSpeedBeforeTrophy;
+    private float _rotSpeedAfterTrophy;
+    private float _halfTrophyTime;
+    private float _halfwayToMaxTime;
     private float _addValue = 0;
     private float _multiplyValue = 0;
     private float _maxBossLifeBar;
